@@ -1,0 +1,14 @@
+using UnityEngine;
+using BE;
+
+public class CloseButton : MonoBehaviour {
+
+	/// <summary>
+	/// The click sound plays, then the current popup is hidden.
+	/// </summary>
+	public void Close() {
+		BEUtil.instance.SoundPlay( 0 );
+		PopupsManager.instance.HidePopup ();
+	}
+
+}
