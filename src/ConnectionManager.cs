@@ -296,6 +296,8 @@ public class ConnectionManager : MonoBehaviour {
         // Init runs before SetTable, so the table is filled starting from the state Init sets.
         ChancesTable.instance.Init();
         ChancesTable.instance.SetTable(data);
+        PrizesTable.instance.SetNormalPrizesTexts(data[0]);
+        PrizesTable.instance.SetMeteoritePrizesTexts(data[2]);
     }
 
     //Lo que pagaste se te debe en tu wallet
