@@ -63,11 +63,7 @@ public static class Program
     /// <summary>Lets the server requests that are in flight answer, as the game would wait.</summary>
     public static void Settle()
     {
-        for (int i = 0; i < 20 && Player.pendingRequests > 0; i++)
-        {
-            while (Player.pendingRequests > 0 && !Player.quitRequested) Player.Frame();
-            Player.Frame();
-        }
+        for (int i = 0; i < 2000 && UnityEngine.Object.FindObjectOfType<JSONConnector>() != null && !Player.quitRequested; i++) Player.Frame();
     }
 
     /// <summary>The popup that is up, then every active Text and Slider by path, and what flies.</summary>

@@ -51,7 +51,7 @@ public static class Scene
         move.moveUnitsPerSecond.space = Space.World;
         move.rotateDegreesPerSecond.value = new Vector3(0, 0, 30);
 
-        GameObject prize = Prefab("PrizeAsteroid", typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource), typeof(PrizeAsteroid));
+        GameObject prize = Prefab("PrizeAsteroid", typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource), typeof(PrizeAsteroid), typeof(EvadeClip));
         foreach (string name in new[] { "ExplosionSmall", "ExplosionBig", "ExplosionCoins" }) Obj(name, prize, typeof(ParticleSystem));
         foreach (string name in new[] { "TentacleLeft", "TentacleRight", "TentacleCenter" }) Obj(name, prize, typeof(SpriteRenderer));
         prize.GetComponent<PrizeAsteroid>().broken = Obj("Broken", prize, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
@@ -244,4 +244,24 @@ public static class Scene
         gradient.SetKeys(new[] { new GradientColorKey(from, 0), new GradientColorKey(to, 1) }, new[] { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) });
         return gradient;
     }
+}
+
+/// <summary>
+/// The prize asteroid's evade clip as the scene's Animator plays it: the clip ends by calling the
+/// asteroid's DestroyAsteroid event.
+/// </summary>
+public class EvadeClip : MonoBehaviour
+{
+    Animator animator;
+
+    void Awake() => animator = GetComponent<Animator>();
+
+    void Update()
+    {
+        if (!animator.GetBool("Evade")) return;
+        enabled = false;
+        Invoke("End", 1f);
+    }
+
+    void End() => SendMessage("DestroyAsteroid");
 }

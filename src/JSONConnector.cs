@@ -41,8 +41,9 @@ public class JSONConnector : MonoBehaviour {
 
 		WWW www = new WWW(serverUrl + action.Endpoint, form);
 		float start = Time.time;
-		while(!www.isDone && Time.time - start < TIME_OUT)
+		do
 			yield return null;
+		while(!www.isDone && Time.time - start < TIME_OUT);
 
 		bool answered = www.isDone && string.IsNullOrEmpty(www.error);
 		try {

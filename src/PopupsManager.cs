@@ -68,10 +68,11 @@ public class PopupsManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The popup's button: sends its method to its target.
+	/// The popup's button, while it shows: sends its method to its target.
 	/// </summary>
 	public void OnButton() {
-		target.SendMessage(method);
+		if(popup.activeSelf && button.activeSelf)
+			target.SendMessage(method);
 	}
 
 	public void HidePopup() {
@@ -99,6 +100,8 @@ public class PopupsManager : MonoBehaviour {
 	/// The login panel's OK: the email entered becomes the account and the login's method is sent.
 	/// </summary>
 	public void Login(string email) {
+		if(!loginPanel.activeSelf)
+			return;
 		GameProperties.instance.userEmail = email;
 		loginPanel.SetActive(false);
 		target.SendMessage(method);
@@ -116,6 +119,8 @@ public class PopupsManager : MonoBehaviour {
 	}
 
 	public void CloseOfferwallSuggestion() {
+		if(!offerwallPanel.activeSelf)
+			return;
 		offerwallPanel.SetActive(false);
 		target.SendMessage(method);
 	}

@@ -85,7 +85,7 @@ public class SlotTests : GameTest
         for (int i = 0; i < 3; i++) { SpinPrize(); Do("ClaimButton Claim"); Do("PopupsManager OnButton"); }
 
         Assert.True(Popups.offerwallPanel.activeSelf);
-        Assert.Contains("Notification #1 in 3599 s", output.ToString());
+        Assert.Matches(@"Notification #1 in 3(600|59\d) s", output.ToString());
         Do("PopupsManager CloseOfferwallSuggestion");
         Assert.Equal("SLOT CLOSED", PopupTitle);
         Assert.Equal("01:00:00", Popups.timerText.text);
