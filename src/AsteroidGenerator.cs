@@ -164,6 +164,13 @@ public class AsteroidGenerator : MonoBehaviour
 
 	public void HideMeteorite()
 	{
+		if(currentMeteorite != null)
+		{
+			if(currentMeteorite.state == MeteoriteState.IN_FIGHT)
+			{
+				currentMeteorite.Hide();
+			}
+		}
 	}
 
 	public void VanishMeteorite()
@@ -190,6 +197,7 @@ public class AsteroidGenerator : MonoBehaviour
 
 	public void SetAsteroidHPBar(float value)
 	{
+		asteroidHPBar.SetHP(value);
 	}
 
 	/// <summary>

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The event's octopus. It fights while IN_FIGHT; it hides when it vanishes or is destroyed, and
-/// leaves the scene shortly after.
+/// The event's octopus. It fights while IN_FIGHT and steps aside (HIDE) while a prize asteroid is
+/// fought; when it vanishes or is destroyed it leaves the scene shortly after.
 /// </summary>
 public class Meteorite : MonoBehaviour
 {
@@ -21,10 +21,15 @@ public class Meteorite : MonoBehaviour
 		animator.SetBool("Hide", false);
 	}
 
-	public void Vanish()
+	public void Hide()
 	{
 		state = MeteoriteState.HIDE;
 		animator.SetBool("Hide", true);
+	}
+
+	public void Vanish()
+	{
+		Hide();
 		Destroy(gameObject, 2f);
 	}
 

@@ -47,9 +47,10 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
-	public class BannerView
+	/// <summary>What the banner and the interstitial share: their unit id and their events.</summary>
+	public abstract class AdView
 	{
-		private readonly string adUnitId;
+		protected readonly string adUnitId;
 
 		public event EventHandler<EventArgs> AdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
@@ -58,35 +59,36 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> AdClosed;
 		public event EventHandler<EventArgs> AdLeftApplication;
 
-		public BannerView(string adUnitId, AdSize size, AdPosition position) { this.adUnitId = adUnitId; }
-
-		/// <summary>The banner always loads: raises AdLoaded at once.</summary>
-		public void LoadAd(AdRequest request) { AdLoaded?.Invoke(this, EventArgs.Empty); }
-
-		public void Show() { Console.WriteLine("Banner shown: " + adUnitId); }
-		public void Hide() { }
-		public void Destroy() { }
-	}
-
-	public class InterstitialAd
-	{
-		private readonly string adUnitId;
-		private bool loaded;
-
-		public event EventHandler<EventArgs> AdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
-		public event EventHandler<EventArgs> AdOpened;
-		public event EventHandler<EventArgs> AdClosing;
-		public event EventHandler<EventArgs> AdClosed;
-		public event EventHandler<EventArgs> AdLeftApplication;
-
-		public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
+		protected AdView(string adUnitId) { this.adUnitId = adUnitId; }
 
 		/// <summary>The ad always loads: raises AdLoaded at once.</summary>
-		public void LoadAd(AdRequest request)
+		public virtual void LoadAd(AdRequest request) { AdLoaded?.Invoke(this, EventArgs.Empty); }
+
+		protected void Close()
+		{
+			AdOpened?.Invoke(this, EventArgs.Empty);
+			AdClosing?.Invoke(this, EventArgs.Empty);
+			AdClosed?.Invoke(this, EventArgs.Empty);
+		}
+	}
+
+	public class BannerView : AdView
+	{
+		public BannerView(string adUnitId, AdSize size, AdPosition position) : base(adUnitId) { }
+
+		public void Show() { Console.WriteLine("Banner shown: " + adUnitId); }
+	}
+
+	public class InterstitialAd : AdView
+	{
+		private bool loaded;
+
+		public InterstitialAd(string adUnitId) : base(adUnitId) { }
+
+		public override void LoadAd(AdRequest request)
 		{
 			loaded = true;
-			AdLoaded?.Invoke(this, EventArgs.Empty);
+			base.LoadAd(request);
 		}
 
 		public bool IsLoaded() { return loaded; }
@@ -97,12 +99,8 @@ namespace GoogleMobileAds.Api
 			if (!loaded) return;
 			loaded = false;
 			Console.WriteLine("Interstitial shown: " + adUnitId);
-			AdOpened?.Invoke(this, EventArgs.Empty);
-			AdClosing?.Invoke(this, EventArgs.Empty);
-			AdClosed?.Invoke(this, EventArgs.Empty);
+			Close();
 		}
-
-		public void Destroy() { loaded = false; }
 	}
 }
 

@@ -64,6 +64,8 @@ namespace BE {
 			if(properties.meteoriteState) {
 				properties.meteoriteTime -= Time.deltaTime;
 				if(properties.meteoriteTime <= 0f) {
+					// A meteorite hidden behind a prize asteroid comes back to vanish.
+					animationManager.RestoreMeteorite();
 					animationManager.VanishMeteorite();
 					animationManager.SetMeteoriteHP(0f, false);
 					EndMeteorite();

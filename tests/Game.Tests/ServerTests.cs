@@ -125,14 +125,16 @@ public class ServerTests : GameTest
     }
 
     [Fact]
-    public void AnEventWhoseTimeRunsOutVanishes()
+    public void AMeteoriteHidesBehindAPrizeAndVanishesWhenItsTimeRunsOut()
     {
         Connection.CheckUserCallback(Json("{\"tickets_remaining_device\":3,\"time_remaining_device\":0,\"fb_link\":\"f\",\"ref_code\":\"R\",\"blacklist\":0,"
             + "\"special_event\":1,\"time_remaining\":2,\"energy_remaining\":20,\"block_id\":\"B7\"}"));
-        Do("wait 1");
         Assert.Equal(MeteoriteState.IN_FIGHT, Object.FindObjectOfType<Meteorite>().state);
+        NextDraw(v => v >= 0.2f);
+        Do("SceneSlotGame OnButtonSpin");
+        Assert.Equal(MeteoriteState.HIDE, Object.FindObjectOfType<Meteorite>().state);
 
-        Do("wait 2");
+        Do("wait 2.5");
         Assert.False(GameProperties.instance.meteoriteState);
         Assert.Equal(MeteoriteState.HIDE, Object.FindObjectOfType<Meteorite>().state);
         Do("wait 3");
@@ -140,13 +142,19 @@ public class ServerTests : GameTest
     }
 
     [Fact]
-    public void ADamageTheServerRefusesShowsAnError()
+    public void ARefusedDamageOrLevelShowsAnError()
     {
         GameProperties.instance.meteoriteServerID = "nope";
         Connection.MeteoriteDamage(1, 1);
         Assert.Equal("<color=yellow>CANNON FIRED</color>", PopupTitle);
         Program.Settle();
         Assert.Equal("Unavailable Data Request", Popups.messageText.text);
+
+        GameProperties.instance.userEmail = "me@example.com";
+        Connection.GetMeteoriteLevelCallback(Json(null));
+        Assert.Equal("Unavailable Data Request", Popups.messageText.text);
+        Assert.Equal(string.Empty, GameProperties.instance.userEmail);
+        Assert.False(GameProperties.instance.meteoriteState);
     }
 
     [Fact]

@@ -120,6 +120,7 @@ public class SlotTests : GameTest
         NextDraw(v => v < 0.5f);
         Do("DoubleButton Double");
         Assert.Equal(2 * win, Win());
+        Assert.Equal(0.5f, GameObject.Find("AsteroidHPBar").GetComponent<Slider>().value);
         Assert.True(Object.FindObjectOfType<DoubleButtonManager>().secondDouble);
 
         NextDraw(v => v < 0.5f);
