@@ -57,8 +57,8 @@ public sealed class GameServer : IDisposable
     HttpListener listener;
     Task loop;
 
-    /// <summary>Seconds a new meteorite block lives (600 by default; tests may shorten it).</summary>
-    public int BlockSeconds { get; set; } = 600;
+    /// <summary>Seconds a new meteorite block lives.</summary>
+    const int BlockSeconds = 600;
 
     public GameServer(int port, string version = "1.0", string downloadUrl = null, int lockSeconds = 3600,
         string message = "Welcome! Claim your satoshis every day.")

@@ -35,16 +35,9 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public bool isPlaying { get; private set; }
-        /// <summary>Stub-only: how many times Play or PlayOneShot was called.</summary>
-        public int playCount;
 
-        public void Play()
-        {
-            isPlaying = true;
-            playCount++;
-        }
-
-        public void PlayOneShot(AudioClip clip) => playCount++;
+        public void Play() => isPlaying = true;
+        public void PlayOneShot(AudioClip clip) { }
         public void Stop() => isPlaying = false;
     }
 
