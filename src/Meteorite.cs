@@ -35,8 +35,7 @@ public class Meteorite : MonoBehaviour
 
 	public void Restore()
 	{
-		state = MeteoriteState.IN_FIGHT;
-		animator.SetBool("Hide", false);
+		ShowUp();
 	}
 
 	public void DestroyMeteorite()
