@@ -48,6 +48,13 @@ public static class Program
             Console.WriteLine("No such object or command: " + line);
             return;
         }
+        // As in Unity, a button that is not interactable takes no click.
+        Button button = target.GetComponent<Button>();
+        if (button != null && !button.interactable)
+        {
+            Console.WriteLine(words[0] + " is disabled");
+            return;
+        }
         try
         {
             if (words.Length == 3) target.SendMessage(words[1], words[2]);
@@ -66,7 +73,7 @@ public static class Program
         for (int i = 0; i < 2000 && UnityEngine.Object.FindObjectOfType<JSONConnector>() != null && !Player.quitRequested; i++) Player.Frame();
     }
 
-    /// <summary>The popup that is up, then every active Text and Slider by path, and what flies.</summary>
+    /// <summary>The popup that is up, then every active Text and Slider by path, what flies and the clipboard.</summary>
     public static string Screen()
     {
         StringBuilder screen = new StringBuilder("----------------------------------------\n");
@@ -90,6 +97,7 @@ public static class Program
         foreach (PrizeAsteroid prize in Player.sceneObjects.Select(o => o.GetComponent<PrizeAsteroid>()).Where(p => p != null)) screen.AppendLine("Prize asteroid: " + prize.state);
         foreach (Meteorite meteorite in Player.sceneObjects.Select(o => o.GetComponent<Meteorite>()).Where(m => m != null)) screen.AppendLine("Octopus: " + meteorite.state);
         foreach (Missile missile in Player.sceneObjects.Select(o => o.GetComponent<Missile>()).Where(m => m != null)) screen.AppendLine("Missile at x = " + missile.transform.position.x.ToString("0"));
+        if (GUIUtility.systemCopyBuffer.Length > 0) screen.AppendLine("Clipboard: " + GUIUtility.systemCopyBuffer);
         return screen.ToString();
     }
 

@@ -103,6 +103,7 @@ public class AnimationManager : MonoBehaviour {
             state = AnimationManagerState.FIGHTING_METEORITE;
 
             asteroidGenerator.RestoreMeteorite();
+            asteroidGenerator.ShowMeteoriteHPBar();
         }
         else
         {
@@ -124,6 +125,7 @@ public class AnimationManager : MonoBehaviour {
             state = AnimationManagerState.FIGHTING_METEORITE;
 
             asteroidGenerator.RestoreMeteorite();
+            asteroidGenerator.ShowMeteoriteHPBar();
         }
         else
         {

@@ -93,6 +93,7 @@ public class ConnectionManager : MonoBehaviour {
             Debug.Log("Version Checked: " + SceneSlotGame.currentBundleVersion);
             APIRequest.instance.GetChanceTableFromServer(gameObject, "CheckTableCallback");
             PopupsManager.instance.LoadPartitionLoadingBar();
+            PopupsManager.instance.HidePopup();
         }
     }
 

@@ -28,8 +28,13 @@ public class PopupsManager : MonoBehaviour {
 	public GameObject loadingScreen;
 	public LoadingBar loadingBar;
 
+	// The popup, the login panel and the offerwall suggestion each keep what their button sends.
 	private GameObject target;
 	private string method;
+	private GameObject loginTarget;
+	private string loginMethod;
+	private GameObject offerwallTarget;
+	private string offerwallMethod;
 	private float timer;
 
 	protected void Awake() {
@@ -91,8 +96,8 @@ public class PopupsManager : MonoBehaviour {
 	}
 
 	public void ShowPopupLogin(GameObject target, string method) {
-		this.target = target;
-		this.method = method;
+		loginTarget = target;
+		loginMethod = method;
 		loginPanel.SetActive(true);
 	}
 
@@ -104,12 +109,12 @@ public class PopupsManager : MonoBehaviour {
 			return;
 		GameProperties.instance.userEmail = email;
 		loginPanel.SetActive(false);
-		target.SendMessage(method);
+		loginTarget.SendMessage(loginMethod);
 	}
 
 	public void ShowOfferwallSuggestion(GameObject target, string method) {
-		this.target = target;
-		this.method = method;
+		offerwallTarget = target;
+		offerwallMethod = method;
 		popup.SetActive(false);
 		offerwallPanel.SetActive(true);
 	}
@@ -122,7 +127,7 @@ public class PopupsManager : MonoBehaviour {
 		if(!offerwallPanel.activeSelf)
 			return;
 		offerwallPanel.SetActive(false);
-		target.SendMessage(method);
+		offerwallTarget.SendMessage(offerwallMethod);
 	}
 
 	public void ShowShareDialog() {

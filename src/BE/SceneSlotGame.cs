@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -32,6 +33,9 @@ namespace BE {
 		private float win;
 		private float claimedWin;
 		private int meteoriteFullHP;
+		private bool meteoriteShown;
+		// Each missile in flight hits with the type and damage of the spin that fired it.
+		private Queue<ChancesTable.Missile> missilesInFlight = new Queue<ChancesTable.Missile>();
 
 		protected void Awake() {
 			instance = this;
@@ -61,15 +65,15 @@ namespace BE {
 					ConnectionManager.instance.CheckUser();
 			}
 
-			if(properties.meteoriteState) {
+			if(properties.meteoriteState)
 				properties.meteoriteTime -= Time.deltaTime;
-				if(properties.meteoriteTime <= 0f) {
-					// A meteorite hidden behind a prize asteroid comes back to vanish.
-					animationManager.RestoreMeteorite();
-					animationManager.VanishMeteorite();
-					animationManager.SetMeteoriteHP(0f, false);
-					EndMeteorite();
-				}
+			// The octopus leaves when its time runs out or when the account check ends the event;
+			// one hidden behind a prize asteroid comes back to vanish.
+			if(meteoriteShown && (!properties.meteoriteState || properties.meteoriteTime <= 0f)) {
+				animationManager.RestoreMeteorite();
+				animationManager.VanishMeteorite();
+				animationManager.SetMeteoriteHP(0f, false);
+				EndMeteorite();
 			}
 
 			for(int i = 0; i < claimSymbols.Length; i++) {
@@ -110,6 +114,7 @@ namespace BE {
 				ConnectionManager.instance.SendMeteoriteLevel();
 			}
 			else if(slotGame.winSymbol == 6 && properties.meteoriteState) {
+				missilesInFlight.Enqueue(slotGame.winMissile);
 				animationManager.ShotMissiles();
 			}
 		}
@@ -137,7 +142,7 @@ namespace BE {
 			if(!result.win) {
 				animationManager.ShootForDoublePrizeMiss();
 				missText.SetActive(true);
-				PayFinished();
+				EndRound();
 				return;
 			}
 
@@ -155,13 +160,20 @@ namespace BE {
 
 		private void Claim() {
 			claimedWin = win;
-			PayFinished();
+			EndRound();
 			ConnectionManager.instance.Pay(claimedWin);
 		}
 
-		public void PayFinished() {
+		private void EndRound() {
 			win = 0f;
 			doubleButton.secondDouble = false;
+			ShowWin();
+		}
+
+		/// <summary>
+		/// After the account check: a prize that still waits stays to be claimed or doubled.
+		/// </summary>
+		public void PayFinished() {
 			ShowWin();
 		}
 
@@ -207,6 +219,7 @@ namespace BE {
 
 		private void ShowMeteorite() {
 			meteoriteFullHP = GameProperties.instance.meteoriteHP;
+			meteoriteShown = true;
 			animationManager.InstancePrizeMeteorite();
 			animationManager.SetMeteoriteHP(1f);
 		}
@@ -226,10 +239,15 @@ namespace BE {
 		}
 
 		public void OnMissileImpact() {
-			ConnectionManager.instance.MeteoriteDamage((int)slotGame.winMissile.type + 1, slotGame.winMissile.damage);
+			// A missile fired before its event ended has nothing left to hit.
+			ChancesTable.Missile missile;
+			if(missilesInFlight.TryDequeue(out missile))
+				ConnectionManager.instance.MeteoriteDamage((int)missile.type + 1, missile.damage);
 		}
 
 		private void EndMeteorite() {
+			meteoriteShown = false;
+			missilesInFlight.Clear();
 			GameProperties.instance.meteoriteState = false;
 			GameProperties.instance.meteoriteTime = 0f;
 			GameProperties.instance.meteoriteHP = 0;

@@ -12,7 +12,10 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        public string text { get; set; } = "";
+        string current = "";
+
+        /// <summary>As in Unity, a null text is kept as an empty one.</summary>
+        public string text { get => current; set => current = value ?? ""; }
     }
 
     public class Image : Graphic

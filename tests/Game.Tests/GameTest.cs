@@ -63,13 +63,13 @@ public abstract class GameTest : IDisposable
         Do("PopupsManager Login " + email);
     }
 
-    /// <summary>Seeds the engine's Random so that its next draw satisfies the test's wish.</summary>
-    protected static void NextDraw(Func<float, bool> wanted)
+    /// <summary>Seeds the engine's Random so that its next draw (and the one after) satisfies the test's wish.</summary>
+    protected static void NextDraw(Func<float, bool> wanted, Func<float, bool> then = null)
     {
         for (int seed = 1; ; seed++)
         {
             UnityEngine.Random.InitState(seed);
-            if (!wanted(UnityEngine.Random.value)) continue;
+            if (!wanted(UnityEngine.Random.value) || (then != null && !then(UnityEngine.Random.value))) continue;
             UnityEngine.Random.InitState(seed);
             return;
         }

@@ -116,16 +116,15 @@ public class RulesTests : GameTest
     [Fact]
     public void ReferralSharesTheLinkOnceLoggedIn()
     {
-        Do("wait 0.1");
-        Assert.False(GameObject.Find("ReferalButton").GetComponent<UnityEngine.UI.Button>().interactable);
+        Do("ReferalButton Referal");
+        Assert.False(Popups.sharePanel.activeSelf);
         Login();
         Do("wait 0.1");
         Assert.True(GameObject.Find("ReferalButton").GetComponent<UnityEngine.UI.Button>().interactable);
 
         string link = Object.FindObjectOfType<GenerateReferralLink>().referralLink;
         Assert.Contains("SharePanel/Link: " + link, Do("ReferalButton Referal"));
-        Do("ClipboardButton Clipboard");
-        Assert.Equal(link, GUIUtility.systemCopyBuffer);
+        Assert.Contains("Clipboard: " + link, Do("ClipboardButton Clipboard"));
         Do("FacebookButton Facebook");
         Assert.Contains("OpenURL: " + GameProperties.instance.facebookLink, output.ToString());
         Do("CloseButton Close");

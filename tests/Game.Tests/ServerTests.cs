@@ -93,6 +93,8 @@ public class ServerTests : GameTest
         Connection.CheckUserCallback(Json("{\"tickets_remaining_device\":3,\"time_remaining_device\":0,\"fb_link\":\"f\",\"ref_code\":\"R\",\"blacklist\":0,\"special_event\":0}"));
         Assert.False(GameProperties.instance.meteoriteState);
         Assert.Equal(string.Empty, GameProperties.instance.meteoriteServerID);
+        Do("wait 3");
+        Assert.Null(Object.FindObjectOfType<Meteorite>());
     }
 
     [Fact]
@@ -109,6 +111,14 @@ public class ServerTests : GameTest
         Assert.Equal(SlotGame.instance.winMeteorite.healtPoints, energy);
         Assert.Equal(1f, GameObject.Find("MeteoriteHPBar").GetComponent<Slider>().value);
         Do("PopupsManager OnButton");
+
+        // Two missiles in flight: each hit takes the damage of the spin that fired it (1 + 2).
+        NextDraw(v => v < 0.2f, v => v < 0.5f);
+        Do("SceneSlotGame OnButtonSpin");
+        NextDraw(v => v < 0.2f, v => v >= 0.5f && v < 0.75f);
+        Do("SceneSlotGame OnButtonSpin");
+        Do("wait 3");
+        Assert.Equal(energy - 3, server.EnergyOf(block));
 
         for (int shot = 0; shot < 40 && GameProperties.instance.meteoriteState; shot++)
         {
@@ -130,6 +140,14 @@ public class ServerTests : GameTest
         Connection.CheckUserCallback(Json("{\"tickets_remaining_device\":3,\"time_remaining_device\":0,\"fb_link\":\"f\",\"ref_code\":\"R\",\"blacklist\":0,"
             + "\"special_event\":1,\"time_remaining\":2,\"energy_remaining\":20,\"block_id\":\"B7\"}"));
         Assert.Equal(MeteoriteState.IN_FIGHT, Object.FindObjectOfType<Meteorite>().state);
+        NextDraw(v => v >= 0.2f);
+        Do("SceneSlotGame OnButtonSpin");
+        Assert.Equal(MeteoriteState.HIDE, Object.FindObjectOfType<Meteorite>().state);
+        Assert.Null(GameObject.Find("MeteoriteHPBar"));
+
+        Do("ClaimButton Claim");
+        Assert.Equal(MeteoriteState.IN_FIGHT, Object.FindObjectOfType<Meteorite>().state);
+        Assert.NotNull(GameObject.Find("MeteoriteHPBar"));
         NextDraw(v => v >= 0.2f);
         Do("SceneSlotGame OnButtonSpin");
         Assert.Equal(MeteoriteState.HIDE, Object.FindObjectOfType<Meteorite>().state);
@@ -175,6 +193,10 @@ public class ServerTests : GameTest
         Do("ConnectionManager GetRankingStats");
         Do("PopupsManager OnButton");
         Assert.Equal("SLOT CLOSED", PopupTitle);
+
+        server.Stop();
+        Do("ConnectionManager GetRankingStats");
+        Assert.Equal("Error", PopupTitle);
     }
 
     [Fact]
@@ -222,5 +244,17 @@ public class UpdateTests : GameTest
         Assert.Equal("<color=yellow>UPDATE</color>", PopupTitle);
         Do("PopupsManager OnButton");
         Assert.Contains("OpenURL: https://example.com/slot.apk", output.ToString());
+    }
+}
+
+public class NoDownloadTests : GameTest
+{
+    public NoDownloadTests() : base("2.0") { }
+
+    [Fact]
+    public void AnotherVersionWithNoDownloadGoesOnPlaying()
+    {
+        Do("ConnectionManager Reconnect");
+        Assert.Null(PopupTitle);
     }
 }

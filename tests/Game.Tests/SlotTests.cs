@@ -79,6 +79,21 @@ public class SlotTests : GameTest
     }
 
     [Fact]
+    public void APrizeAndItsFirstDoubleSurviveTheLogin()
+    {
+        float win = SpinPrize();
+        NextDraw(v => v < 0.5f);
+        Do("DoubleButton Double");
+        Login();
+        Assert.Equal(2 * win, Win());
+
+        Do("wait 2");
+        NextDraw(v => v < 0.5f);
+        Do("DoubleButton Double");
+        Assert.Equal(4 * win, server.PaidTo("me@example.com"));
+    }
+
+    [Fact]
     public void TheLastClaimClosesTheSlot()
     {
         Login();
@@ -86,7 +101,9 @@ public class SlotTests : GameTest
 
         Assert.True(Popups.offerwallPanel.activeSelf);
         Assert.Matches(@"Notification #1 in 3(600|59\d) s", output.ToString());
+        Do("ConnectionManager CheckUser");
         Do("PopupsManager CloseOfferwallSuggestion");
+        Assert.False(Player.quitRequested);
         Assert.Equal("SLOT CLOSED", PopupTitle);
         Assert.Equal("01:00:00", Popups.timerText.text);
         Do("wait 2");
@@ -123,6 +140,7 @@ public class SlotTests : GameTest
         Assert.Equal(0.5f, GameObject.Find("AsteroidHPBar").GetComponent<Slider>().value);
         Assert.True(Object.FindObjectOfType<DoubleButtonManager>().secondDouble);
 
+        Do("wait 2");
         NextDraw(v => v < 0.5f);
         Do("DoubleButton Double");
         Assert.Equal("GREAT!!", PopupTitle);
@@ -152,6 +170,7 @@ public class SlotTests : GameTest
             SpinPrize();
             NextDraw(v => v >= 0.5f);
             Do("DoubleButton Double");
+            Do("wait 2");
         }
         Assert.True(GameProperties.instance.inFrenzyMode);
         Assert.Contains("FrenzyText: FRENZY x5", Program.Screen());
