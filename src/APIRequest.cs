@@ -205,12 +205,12 @@ public class APIRequest
 				JSONConnector jc2 = new GameObject().AddComponent<JSONConnector>();
 				baseAction action2 = jc2.Create<PayUserAction>();
 				Debug.Log("Armo los datos para hacer el pago");
-				// The amount comes from float.ToString(), which uses the device's current culture,
-				// so the decimal separator follows the locale.
+				// The amount is written in the invariant culture, so the decimal separator is always a
+				// point whatever the device's locale.
 				action2.Data = new List<JSONConnectorTransportData>() 
 				{
 					new JSONConnectorTransportData() { Name = "user", Value = GameProperties.instance.userEmail, UseInHash = true, Order = 0 },
-					new JSONConnectorTransportData() { Name = "amount", Value = amount.ToString(), UseInHash = true, Order = 1 },
+					new JSONConnectorTransportData() { Name = "amount", Value = amount.ToString(System.Globalization.CultureInfo.InvariantCulture), UseInHash = true, Order = 1 },
 					new JSONConnectorTransportData() { Name = "device_id", Value = GameProperties.instance.deviceID, UseInHash = true, Order = 2},
 					new JSONConnectorTransportData() { Name = "unique_id", Value = ConnectionManager.GetUniqueID(), UseInHash = true, Order = 3 },
 					new JSONConnectorTransportData() { Name = "version", Value = SystemInfo.operatingSystem, UseInHash = false, Order = 4 },

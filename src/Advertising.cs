@@ -198,13 +198,14 @@ public class Advertising : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// HandleAdFailedToLoad calls this again, so every retry builds a new BannerView with its own
-	/// handlers.
+	/// HandleAdFailedToLoad calls this again, so every retry destroys the last BannerView and builds
+	/// a new one with its own handlers.
 	/// </summary>
 	void InitShowAdmobBanner(){
 		
 		
 		string adUnitId = bannerUnitIdAdmobAndroid ;
+		if (bannerView != null) bannerView.Destroy();
 		bannerView = new GoogleMobileAds.Api.BannerView(adUnitId, GoogleMobileAds.Api.AdSize.SmartBanner, GoogleMobileAds.Api.AdPosition.Bottom);
 		bannerView.AdLoaded += HandleAdLoaded;
 		bannerView.AdFailedToLoad += HandleAdFailedToLoad;
@@ -221,12 +222,13 @@ public class Advertising : MonoBehaviour {
 	
 	/// <summary>
 	/// Also called after each close and each failed load. The new InterstitialAd replaces the
-	/// field, so the next show uses a fresh load.
+	/// destroyed one, so the next show uses a fresh load.
 	/// </summary>
 	void InitAdmobInterstitial () {
 		// Initialize an InterstitialAd.
 		
 		string adUnitId = interstitialUnitIdAdmobAndroid ;
+		if (interstitial != null) interstitial.Destroy();
 		interstitial = new GoogleMobileAds.Api.InterstitialAd(adUnitId);
 		interstitial.AdLoaded += HandleInterstitialLoaded;
 		interstitial.AdFailedToLoad += HandleInterstitialFailedToLoad;

@@ -87,7 +87,7 @@ public class ChancesTable {
 	/// <summary>
 	/// Turns the eight "p" weights into back-to-back [bottom, top) ranges. For example 0.5, 0.3 and
 	/// 0.2 give [0,0.5), [0.5,0.8) and [0.8,1.0). The weights should add up to 1, because a draw
-	/// above the last top matches nothing.
+	/// above the last top goes to the last prize.
 	/// </summary>
 	private void SetPrizesTable(JSONObject data){
 		float bottomRange = 0.0f;
@@ -187,12 +187,12 @@ public class ChancesTable {
 	}
 
 	/// <summary>
-	/// If x falls outside every range, p stays default with a null name and chanceRange, and the
-	/// name log then throws.
+	/// A draw at or above the last range's top (1, or a top that rounding left below 1) gets the
+	/// last prize.
 	/// </summary>
 	private CombinationResult NormalPrize() {
 		float x = Random.value;
-		Prize p = new Prize ();
+		Prize p = prizes [prizes.Count - 1];
 		foreach(Prize pr in prizes) {
 			if(x >= pr.chanceRange[0] && x < pr.chanceRange[1]) {
 				p = pr;
@@ -207,7 +207,7 @@ public class ChancesTable {
 
 	private CombinationResult MeteoritePrize(){
 		float x = Random.value;
-		Meteorite m = new Meteorite ();
+		Meteorite m = meteorites [meteorites.Count - 1];
 		foreach (Meteorite me in meteorites) {
 			if(x >= me.chanceRange[0] && x < me.chanceRange[1]) {
 				m = me;
@@ -221,7 +221,7 @@ public class ChancesTable {
 
 	private CombinationResult MissilePrize(){
 		float x = Random.value;
-		Missile mi = new Missile ();
+		Missile mi = missiles [missiles.Count - 1];
 		foreach (Missile mis in missiles) {
 			if(x >= mis.chanceRange[0] && x < mis.chanceRange[1]) {
 				mi = mis;

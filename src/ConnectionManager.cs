@@ -107,6 +107,13 @@ public class ConnectionManager : MonoBehaviour {
 
         Debug.Log("Login as: " + GameProperties.instance.userEmail);
 
+        // A failed or timed-out request gives a null reply: the button asks the account again.
+        if (data == null)
+        {
+            PopupsManager.instance.ShowPopup(PopupsManager.State.RECONNECT, "ERROR", "SERVER TIME OUT", true, "Reconnect", ConnectionManager.instance.gameObject, "CheckUser");
+            return;
+        }
+
         //Checkeo los error_messages
         if (data["error_message"] != null && data["error_message"].IsString && data["error_message"].str.Length > 0)
         {
@@ -343,7 +350,7 @@ public class ConnectionManager : MonoBehaviour {
 
         // Both 1 and 2 count as a successful transfer. Claims and lock time are then taken from
         // the reply.
-        if (data != null && data["success"] != null)
+        else if (data != null && data["success"] != null)
         {
             if (int.Parse(data["success"].ToString()) == 1 || int.Parse(data["success"].ToString()) == 2)
             {

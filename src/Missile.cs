@@ -38,7 +38,7 @@ public class Missile : MonoBehaviour
 		{
 			Instantiate(explosionPrefab, transform.position, Quaternion.identity);
 			BE.SceneSlotGame.instance.OnMissileImpact();
-			GetComponent<AudioSource> ().Play ();
+			AudioSource.PlayClipAtPoint(GetComponent<AudioSource> ().clip, transform.position);
 			Destroy(gameObject);
 		}
 	}

@@ -12,7 +12,7 @@ public class SlotShineEffect : MonoBehaviour
 
 	/// <summary>
 	/// Restarts every child shine from its reset state and stops them after 5 seconds; a second
-	/// Play inside that window schedules an extra Stop.
+	/// Play inside that window cancels the earlier Stop.
 	/// </summary>
 	public void Play()
 	{
@@ -21,6 +21,7 @@ public class SlotShineEffect : MonoBehaviour
 			shines[x].Reset();
 			shines[x].enabled = true;
 		}
+		CancelInvoke("Stop");
 		Invoke("Stop", 5f);
 	}
 

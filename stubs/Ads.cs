@@ -64,6 +64,9 @@ namespace GoogleMobileAds.Api
 		/// <summary>The ad always loads: raises AdLoaded at once.</summary>
 		public virtual void LoadAd(AdRequest request) { AdLoaded?.Invoke(this, EventArgs.Empty); }
 
+		/// <summary>Releases the ad: its handlers are dropped, so it raises nothing more.</summary>
+		public void Destroy() { AdLoaded = null; AdFailedToLoad = null; AdOpened = null; AdClosing = null; AdClosed = null; AdLeftApplication = null; }
+
 		protected void Close()
 		{
 			AdOpened?.Invoke(this, EventArgs.Empty);

@@ -38,6 +38,7 @@ namespace UnityEngine
 
         public void Play() => isPlaying = true;
         public void PlayOneShot(AudioClip clip) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
         public void Stop() => isPlaying = false;
     }
 

@@ -34,6 +34,13 @@ public class ServerTests : GameTest
         Assert.NotEqual(string.Empty, GameProperties.instance.referalCode);
         Assert.Contains("af_sub1=" + GameProperties.instance.referalCode, Object.FindObjectOfType<GenerateReferralLink>().referralLink);
         Assert.StartsWith("https://", GameProperties.instance.facebookLink);
+
+        server.Stop();
+        Do("ConnectionManager CheckUser");
+        Assert.Equal("SERVER TIME OUT", Popups.messageText.text);
+        server.Start();
+        Do("PopupsManager OnButton");
+        Assert.Null(PopupTitle);
     }
 
     [Fact]
