@@ -38,6 +38,17 @@ public class RulesTests : GameTest
         Assert.Equal(6, ChancesTable.instance.GetResult().combination[0]);
         NextDraw(v => v >= 0.2f);
         Assert.InRange(ChancesTable.instance.GetResult().combination[0], 0, 4);
+
+        // A pick of exactly 1 lies at the top of the last range and gets the last entry.
+        UnityEngine.Random.InitState(39996430);
+        _ = UnityEngine.Random.value; // then 0.016 and 1
+        Assert.Equal(10, ChancesTable.instance.GetResult().missile.damage);
+        GameProperties.instance.meteoriteState = false;
+        UnityEngine.Random.InitState(39996430);
+        _ = UnityEngine.Random.value;
+        Assert.Equal(6000, ChancesTable.instance.GetResult().meteorite.amount);
+        UnityEngine.Random.InitState(29210659); // 0.43, then 1
+        Assert.Equal(1600f, ChancesTable.instance.GetResult().prize.amount);
     }
 
     [Fact]
