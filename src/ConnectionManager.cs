@@ -107,10 +107,11 @@ public class ConnectionManager : MonoBehaviour {
 
         Debug.Log("Login as: " + GameProperties.instance.userEmail);
 
-        // A failed or timed-out request gives a null reply: the button asks the account again.
+        // A failed or timed-out request gives a null reply: the player can reconnect, as after a
+        // failed payment.
         if (data == null)
         {
-            PopupsManager.instance.ShowPopup(PopupsManager.State.RECONNECT, "ERROR", "SERVER TIME OUT", true, "Reconnect", ConnectionManager.instance.gameObject, "CheckUser");
+            PopupsManager.instance.ShowPopup(PopupsManager.State.RECONNECT, "ERROR", "SERVER TIME OUT", true, "Reconnect", ConnectionManager.instance.gameObject, "Reconnect");
             return;
         }
 
