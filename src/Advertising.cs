@@ -157,7 +157,7 @@ public class Advertising : MonoBehaviour {
 
 	public void ShowOfferwall () {
 		if (Agent.isOfferwallAvailable()) {
-		BE.BEUtil.instance.SoundPlay( 0 ) ;
+		BE.BEUtil.instance.SoundPlay( SoundIndex.OPTION ) ;
 		Agent.showOfferwall();
 		}
 	}

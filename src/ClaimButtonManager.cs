@@ -6,7 +6,7 @@ public class ClaimButtonManager : MonoBehaviour {
 	/// The click sound plays before the claim is handled.
 	/// </summary>
 	public void Claim () {
-		BEUtil.instance.SoundPlay( 0 );
+		BEUtil.instance.SoundPlay( SoundIndex.OPTION );
 		SceneSlotGame.instance.OnButtonClaim( );
 	}
 }

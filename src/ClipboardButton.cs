@@ -7,7 +7,7 @@ public class ClipboardButton : MonoBehaviour {
 	/// The click sound plays first, then the copy runs.
 	/// </summary>
 	public void Clipboard () {
-		BEUtil.instance.SoundPlay( 0 );
+		BEUtil.instance.SoundPlay( SoundIndex.OPTION );
 		SceneSlotGame.instance.CopyToClipboard ();
 	}
 

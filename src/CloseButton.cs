@@ -7,7 +7,7 @@ public class CloseButton : MonoBehaviour {
 	/// The click sound plays, then the current popup is hidden.
 	/// </summary>
 	public void Close() {
-		BEUtil.instance.SoundPlay( 0 );
+		BEUtil.instance.SoundPlay( SoundIndex.OPTION );
 		PopupsManager.instance.HidePopup ();
 	}
 

@@ -44,7 +44,7 @@ public class DoubleButtonManager : MonoBehaviour {
             advertising.ShowInterstitial();
         }
             
-        BEUtil.instance.SoundPlay(0);
+        BEUtil.instance.SoundPlay(SoundIndex.OPTION);
         buttonEnable = false;
         Invoke("EnableButton", 2f);
 		SceneSlotGame.instance.OnButtonDouble();

@@ -9,7 +9,7 @@ public class FacebookButton : MonoBehaviour {
 	/// </summary>
 	public void Facebook()
 	{
-		BEUtil.instance.SoundPlay (0);
+		BEUtil.instance.SoundPlay (SoundIndex.OPTION);
 		SceneSlotGame.instance.ShareToFacebook ();
 	}
 }
