@@ -171,8 +171,7 @@ public class Advertising : MonoBehaviour {
 	/// credits are tied to the device. Agent.start runs before both init calls.
 	/// </summary>
 	void InitSupersonic () {
-		string applicationUserId = string.Empty ;
-		applicationUserId = SystemInfo.deviceUniqueIdentifier ;
+		string applicationUserId = SystemInfo.deviceUniqueIdentifier ;
 			Agent.start () ;
 
 						Agent.initOfferwall (supersonicAppKey, applicationUserId) ;
@@ -324,7 +323,7 @@ public class Advertising : MonoBehaviour {
 		
 		// Overwrites rather than adds, so only the latest credited amount is kept. A missing
 		// "credits" key throws KeyNotFoundException.
-		creditosOfferwall = (int)(System.Convert.ToInt32( dict["credits"]));
+		creditosOfferwall = System.Convert.ToInt32( dict["credits"]);
 
 		Debug.Log("creditos de supersonic: " + creditosOfferwall);
 	}	

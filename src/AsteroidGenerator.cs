@@ -44,16 +44,15 @@ public class AsteroidGenerator : MonoBehaviour
 		Vector3 pos = iniPoint.position;
 		// Height is random between the two marker points, whichever is higher.
 		pos.y = Random.Range(iniPoint.position.y, endPoint.position.y);
-		AutoMoveAndRotate newAsteroid = ((Transform)Instantiate(randomAsteroidPrefab, pos, Quaternion.identity)).GetComponent<AutoMoveAndRotate>();
+		AutoMoveAndRotate newAsteroid = Instantiate(randomAsteroidPrefab, pos, Quaternion.identity).GetComponent<AutoMoveAndRotate>();
 
 		// Maps height to a factor that is 0 at y = 500 and 1 at y = 801, e.g. y = 650 gives about
 		// 0.5, so scale becomes 2x and speed half. Below 500 the factor goes negative and flips
 		// scale and speed.
-		double frecuency = (pos.y - 500d) / (801d - 500d);
-		float frecuencyf = (float)frecuency;
+		float heightFactor = (float)((pos.y - 500d) / (801d - 500d));
 
-		newAsteroid.transform.localScale *= (frecuencyf * 4f);
-		newAsteroid.moveUnitsPerSecond.value *= frecuencyf;
+		newAsteroid.transform.localScale *= (heightFactor * 4f);
+		newAsteroid.moveUnitsPerSecond.value *= heightFactor;
 		newAsteroid.transform.SetParent(transform);
 
 		float color = 1f;
@@ -85,14 +84,14 @@ public class AsteroidGenerator : MonoBehaviour
 	{
 		Vector3 pos = iniPoint.position;
 		pos.y = prizeAsteroidPoint.position.y;
-		currentMeteorite = ((Transform)Instantiate(meteoritePrefab, pos, Quaternion.identity)).GetComponent<Meteorite>();
+		currentMeteorite = Instantiate(meteoritePrefab, pos, Quaternion.identity).GetComponent<Meteorite>();
 		currentMeteorite.ShowUp();
 	}
 
 	public void NewAsteroidPrize()
 	{
 		Vector3 pos = tentaclePoint.position;
-		currentPrizeAsteroid = ((Transform)Instantiate(prizeAsteroidPrefab, pos, Quaternion.identity)).GetComponent<PrizeAsteroid>();
+		currentPrizeAsteroid = Instantiate(prizeAsteroidPrefab, pos, Quaternion.identity).GetComponent<PrizeAsteroid>();
 		currentPrizeAsteroid.ShowUp();
 	}
 
