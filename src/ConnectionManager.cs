@@ -530,11 +530,11 @@ public class ConnectionManager : MonoBehaviour {
     {
         string key = "unique_id";
 
-        string var = "";
+        string uniqueID = "";
 
         if (PlayerPrefs.HasKey(key))
         {
-            var = PlayerPrefs.GetString(key);
+            uniqueID = PlayerPrefs.GetString(key);
         }
         else
         {
@@ -543,20 +543,20 @@ public class ConnectionManager : MonoBehaviour {
             DateTime epochStart = new System.DateTime(1970, 1, 1, 8, 0, 0, System.DateTimeKind.Utc);
             double timestamp = (System.DateTime.UtcNow - epochStart).TotalSeconds;
 
-            var = Application.systemLanguage
+            uniqueID = Application.systemLanguage
                 + "-" + SystemInfo.deviceUniqueIdentifier
                 + "-" + String.Format("{0:X}", Convert.ToInt32(timestamp))
                 + "-" + String.Format("{0:X}", Convert.ToInt32(Time.time * 1000000))
                 + "-" + String.Format("{0:X}", RNG.Next(1000000000));
 
-            Debug.Log("Generated Unique ID: " + var);
+            Debug.Log("Generated Unique ID: " + uniqueID);
 
             // Save writes at once, so the ID survives a crash right after it is made.
-            PlayerPrefs.SetString(key, var);
+            PlayerPrefs.SetString(key, uniqueID);
             PlayerPrefs.Save();
         }
 
-        return var;
+        return uniqueID;
     }
 
 }

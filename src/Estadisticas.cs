@@ -53,14 +53,14 @@ public class Estadisticas : MonoBehaviour
         fileWriter.WriteLine("Las combinaciones deben ser consecutivas e iniciadas por el primer simbolo a la izquierda");
         fileWriter.WriteLine(" ");
 
-        int prize150 = 0;
-        int prize400 = 0;
-        int prize500 = 0;
-        int prize900 = 0;
-        int prize1600 = 0;
-        int prize2400 = 0;
-        int prize4000 = 0;
-        int prize16000 = 0;
+        int prizeA = 0;
+        int prizeB = 0;
+        int prizeC = 0;
+        int prizeD = 0;
+        int prizeE = 0;
+        int prizeF = 0;
+        int prizeG = 0;
+        int prizeH = 0;
 
         for (int i = 0; i < 5; i++)
         {
@@ -83,60 +83,60 @@ public class Estadisticas : MonoBehaviour
 
         foreach (int[] item in prizesCombination[PrizeType.PRIZE_A])
         {
-            prize150 += ganadas[item[0], item[1] - 1];
+            prizeA += ganadas[item[0], item[1] - 1];
         }
 
         foreach (int[] item in prizesCombination[PrizeType.PRIZE_B])
         {
-            prize400 += ganadas[item[0], item[1] - 1];
+            prizeB += ganadas[item[0], item[1] - 1];
         }
 
         foreach (int[] item in prizesCombination[PrizeType.PRIZE_C])
         {
-            prize500 += ganadas[item[0], item[1] - 1];
+            prizeC += ganadas[item[0], item[1] - 1];
         }
 
         foreach (int[] item in prizesCombination[PrizeType.PRIZE_D])
         {
-            prize900 += ganadas[item[0], item[1] - 1];
+            prizeD += ganadas[item[0], item[1] - 1];
         }
 
         foreach (int[] item in prizesCombination[PrizeType.PRIZE_E])
         {
-            prize1600 += ganadas[item[0], item[1] - 1];
+            prizeE += ganadas[item[0], item[1] - 1];
         }
 
         foreach (int[] item in prizesCombination[PrizeType.PRIZE_F])
         {
-            prize2400 += ganadas[item[0], item[1] - 1];
+            prizeF += ganadas[item[0], item[1] - 1];
         }
 
         foreach (int[] item in prizesCombination[PrizeType.PRIZE_G])
         {
-            prize4000 += ganadas[item[0], item[1] - 1];
+            prizeG += ganadas[item[0], item[1] - 1];
         }
 
         foreach (int[] item in prizesCombination[PrizeType.PRIZE_H])
         {
-            prize16000 += ganadas[item[0], item[1] - 1];
+            prizeH += ganadas[item[0], item[1] - 1];
         }
 
         fileWriter.WriteLine(" ");
-        fileWriter.WriteLine("prize15: " + 100f * prize150 / simulations);
+        fileWriter.WriteLine("prize15: " + 100f * prizeA / simulations);
         fileWriter.WriteLine(" ");
-        fileWriter.WriteLine("prize40: " + 100f * prize400 / simulations);
+        fileWriter.WriteLine("prize40: " + 100f * prizeB / simulations);
         fileWriter.WriteLine(" ");
-        fileWriter.WriteLine("prize50: " + 100f * prize500 / simulations);
+        fileWriter.WriteLine("prize50: " + 100f * prizeC / simulations);
         fileWriter.WriteLine(" ");
-        fileWriter.WriteLine("prize90: " + 100f * prize900 / simulations);
+        fileWriter.WriteLine("prize90: " + 100f * prizeD / simulations);
         fileWriter.WriteLine(" ");
-        fileWriter.WriteLine("prize160: " + 100f * prize1600 / simulations);
+        fileWriter.WriteLine("prize160: " + 100f * prizeE / simulations);
         fileWriter.WriteLine(" ");
-        fileWriter.WriteLine("prize240: " + 100f * prize2400 / simulations);
+        fileWriter.WriteLine("prize240: " + 100f * prizeF / simulations);
         fileWriter.WriteLine(" ");
-        fileWriter.WriteLine("prize400: " + 100f * prize4000 / simulations);
+        fileWriter.WriteLine("prize400: " + 100f * prizeG / simulations);
         fileWriter.WriteLine(" ");
-        fileWriter.WriteLine("prize1600: " + 100f * prize16000 / simulations);
+        fileWriter.WriteLine("prize1600: " + 100f * prizeH / simulations);
 
         // The wild count is not reset at the start of a run, so it holds the total since the
         // object started.

@@ -10,7 +10,7 @@ public class Missile : MonoBehaviour
 
 	public Transform explosionPrefab;
 
-	private float a;
+	private float curveTime;
 
 	public void OnEnable()
 	{
@@ -24,14 +24,14 @@ public class Missile : MonoBehaviour
 	{
 		// Curve time advances 0.9 per second, adding a vertical arc of up to 38 units times the
 		// curve value on top of the homing path.
-		a += 0.9f * Time.deltaTime;
+		curveTime += 0.9f * Time.deltaTime;
 
-		float yf = curve.Evaluate(a) * 38f;
+		float arcHeight = curve.Evaluate(curveTime) * 38f;
 
 		// Eases towards the meteorite's current position, 2 × deltaTime of the remaining distance
 		// per frame. Throws if no Meteorite exists when enabled.
 		pos = Vector3.Lerp(pos, meteorite.transform.position, 2f * Time.deltaTime);
-		transform.position = new Vector3(pos.x, pos.y + yf, pos.z);
+		transform.position = new Vector3(pos.x, pos.y + arcHeight, pos.z);
 
 		// Impact counts when within 30 units horizontally; vertical distance is ignored.
 		if(Mathf.Abs (transform.position.x - meteorite.transform.position.x) < 30f)
