@@ -25,7 +25,7 @@ public class DoubleButtonManager : MonoBehaviour {
 	{
         if (advertising != null)
         {
-            button.interactable = buttonEnable && (!secondDouble || (secondDouble && advertising.isInterstitialReady));
+            button.interactable = buttonEnable && (!secondDouble || advertising.isInterstitialReady);
         }
         else
         {

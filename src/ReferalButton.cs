@@ -4,10 +4,6 @@ using UnityEngine.UI;
 public class ReferalButton : MonoBehaviour {
 	protected Button button;
 
-
-	public ReferalButton () {
-	}
-
 	protected void Awake()
 	{
 		button = GetComponent<Button>();
