@@ -351,7 +351,7 @@ public class ConnectionManager : MonoBehaviour {
 
         // Both 1 and 2 count as a successful transfer. Claims and lock time are then taken from
         // the reply.
-        else if (data != null && data["success"] != null)
+        else
         {
             if (int.Parse(data["success"].ToString()) == 1 || int.Parse(data["success"].ToString()) == 2)
             {
@@ -364,10 +364,6 @@ public class ConnectionManager : MonoBehaviour {
             {
                 PopupsManager.instance.ShowPopup(PopupsManager.State.OK, "ERROR", data["message"].str, false);
             }
-        }
-        else
-        {
-            PopupsManager.instance.ShowPopup(PopupsManager.State.RECONNECT, "ERROR", "SERVER TIME OUT", true, "Reconnect", ConnectionManager.instance.gameObject, "Reconnect");
         }
 
         // Reset only after the success popup has used the amount.
